@@ -105,7 +105,6 @@ namespace BGAHelperLib.Notifications
                 using (ToolTip tt = new ToolTip())
                 {
                     tt.SetToolTip(btn_ctrl[i], closetext);
-                    tt.Show("Tooltip text goes here", btn_ctrl[i]);
                 }
                 return btn_ctrl[i];
             }

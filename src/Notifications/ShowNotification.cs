@@ -65,9 +65,8 @@ namespace BGAHelperLib.Notifications
             NotificationDesign frm = new NotificationDesign(ntfDetails);
             frm.TopMost = true;
             frm.ntfDetails = ntfDetails;
-            // The result is read from the form's DialogResult property as it stands; nothing in
-            // this method shows the form.
-            DialogResult result = frm.DialogResult;
+            // Shown modally; the result is the button the user chose.
+            DialogResult result = frm.ShowDialog();
             // Dispatch on the handler type; None runs no handler. Handler return values are
             // ignored.
             if (ntfDetails.ntfHandlerType == NotificationDetails.NotificationHandlerType.PromoWebLaunch)
