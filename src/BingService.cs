@@ -132,7 +132,7 @@ namespace BGAHelperLib
                     installDate = RegistryHelper.ReadHKCURegString(REGVAL_BSVC_APP, "installDate");
                     installTime = RegistryHelper.ReadHKCURegString(REGVAL_BSVC_APP, "installTime");
 
-                    if (currBSVCVer <= verBSVC || string.IsNullOrEmpty(machID) || string.IsNullOrEmpty(pCode) || string.IsNullOrEmpty(installDate) || string.IsNullOrEmpty(installTime) || !RegistryHelper.IsHKCURegValueExists(REGKEY_RUN, REGVAL_BSVC_NAME))
+                    if (currBSVCVer < verBSVC || string.IsNullOrEmpty(machID) || string.IsNullOrEmpty(pCode) || string.IsNullOrEmpty(installDate) || string.IsNullOrEmpty(installTime) || !RegistryHelper.IsHKCURegValueExists(REGKEY_RUN, REGVAL_BSVC_NAME))
                     {
                         launchBingSvc = true;
                         pingCleanUp = "1";

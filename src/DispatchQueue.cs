@@ -62,6 +62,7 @@ namespace BGAHelperLib
         /// </summary>
         public static bool Initialize(string strFileName)
         {
+            bool bReturn = m_bDQLibInitiated;
             if (!m_bDQLibInitiated)
             {
                 bReturn = InitializeLibraries();
@@ -107,8 +108,6 @@ namespace BGAHelperLib
 
             return bReturn;
         }
-
-        static bool bReturn = false;
 
         /// <summary>
         /// True when the DisableFirstRunCustomize value under the machine's Internet Explorer Main
@@ -202,7 +201,7 @@ namespace BGAHelperLib
         }
 
         /// <summary>
-        /// Empties the native queue and then forgets the handle. Initialize must run again before
+        /// Empties the native queue and then frees the handle. Initialize must run again before
         /// Push or Save can succeed.
         /// </summary>
         public static bool Clear()
@@ -216,6 +215,7 @@ namespace BGAHelperLib
             {
                 bReturn = true;
                 ClearDispatchQueue(m_pDispatchQueue);
+                DisposeDispatchQueue(m_pDispatchQueue);
                 m_pDispatchQueue = IntPtr.Zero;
             }
 

@@ -25,20 +25,25 @@ namespace BGAHelperLib
             int nHeightEllipse  // height of ellipse
         );
 
+        // Frees the region that CreateRoundRectRgn returns, once Region.FromHrgn has copied it.
+        [DllImport("Gdi32.dll", EntryPoint = "DeleteObject")]
+        public static extern bool DeleteObject(IntPtr hObject);
 
         public Control TargetControl
         {
             get { return _cntrl; }
-            // Each assignment adds another SizeChanged handler, and earlier targets keep theirs.
-            // The region is only set once the control's size changes.
+            // Each assignment adds another SizeChanged handler, and earlier targets keep theirs,
+            // each reshaping its own control. The region is only set once the control's size changes.
             set
             {
                 _cntrl = value;
                 _cntrl.SizeChanged += (sender, eventArgs) =>
                 {
-                    _cntrl.Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, _cntrl.Width,
-                                            _cntrl.Height, _CornerRadius,
-                                            _CornerRadius));
+                    IntPtr hRgn = CreateRoundRectRgn(0, 0, value.Width,
+                                            value.Height, _CornerRadius,
+                                            _CornerRadius);
+                    value.Region = Region.FromHrgn(hRgn);
+                    DeleteObject(hRgn);
                 };
             }
         }
@@ -53,9 +58,11 @@ namespace BGAHelperLib
                 {
                     // Applies the radius straight away when a target is set. This region starts at
                     // (1,1), while the resize handler starts at (0,0).
-                    _cntrl.Region = Region.FromHrgn(CreateRoundRectRgn(1, 1, _cntrl.Width,
+                    IntPtr hRgn = CreateRoundRectRgn(1, 1, _cntrl.Width,
                                             _cntrl.Height, _CornerRadius,
-                                            _CornerRadius));
+                                            _CornerRadius);
+                    _cntrl.Region = Region.FromHrgn(hRgn);
+                    DeleteObject(hRgn);
                 }                
             }
         }

@@ -97,13 +97,17 @@ namespace BGAHelperLib
 
         private void BtnRemindMeLaterMouseEnter(object sender, EventArgs e)
         {
+            Font oldFont = lblReminder.Font;
             lblReminder.Font = new System.Drawing.Font(lblReminder.Font.Name, lblReminder.Font.SizeInPoints, System.Drawing.FontStyle.Underline);
+            oldFont.Dispose();
             lblReminder.ForeColor = colorHLFG;
         }
 
         private void BtnRemindMeLaterMouseLeave(object sender, EventArgs e)
         {
+            Font oldFont = lblReminder.Font;
             lblReminder.Font = new System.Drawing.Font(lblReminder.Font.Name, lblReminder.Font.SizeInPoints, System.Drawing.FontStyle.Regular);
+            oldFont.Dispose();
             lblReminder.ForeColor = colorFG;
         }
 
@@ -135,11 +139,21 @@ namespace BGAHelperLib
 
             lblBingLogo.Location = new Point(10, 25);
             lblBingLogo.Size = new Size(26, 26);
-            WebClient webClient = new WebClient();
-            // Downloads the logo synchronously while the form loads. A network failure throws out
-            // of Load.
-            Image imgLogo = ResizeImage(Image.FromStream(webClient.OpenRead("https://www.bing.com/sa/simg/favicon-etonb.ico"), true), new Size(26, 26));
-            lblBingLogo.Image = imgLogo;
+            // Downloads the logo synchronously while the form loads. Without the network the
+            // popup shows without it.
+            try
+            {
+                using (WebClient webClient = new WebClient())
+                using (System.IO.Stream logoStream = webClient.OpenRead("https://www.bing.com/sa/simg/favicon-etonb.ico"))
+                using (Image imgFull = Image.FromStream(logoStream, true))
+                {
+                    Image imgLogo = ResizeImage(imgFull, new Size(26, 26));
+                    lblBingLogo.Image = imgLogo;
+                }
+            }
+            catch (WebException)
+            {
+            }
 
             int nHeaderHeight = 40;
 
@@ -286,13 +300,17 @@ namespace BGAHelperLib
 
         private void LblReminder_LostFocus(object sender, EventArgs e)
         {
+            Font oldFont = lblReminder.Font;
             lblReminder.Font = new System.Drawing.Font(lblReminder.Font.Name, lblReminder.Font.SizeInPoints, System.Drawing.FontStyle.Regular);
+            oldFont.Dispose();
             lblReminder.ForeColor = colorFG;
         }
 
         private void LblReminder_GotFocus(object sender, EventArgs e)
         {
+            Font oldFont = lblReminder.Font;
             lblReminder.Font = new System.Drawing.Font(lblReminder.Font.Name, lblReminder.Font.SizeInPoints, System.Drawing.FontStyle.Underline);
+            oldFont.Dispose();
             lblReminder.ForeColor = colorHLFG;
         }
 

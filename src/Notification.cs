@@ -262,14 +262,18 @@ namespace BGAHelperLib {
 
             // CreateSubKey makes the root key if it is absent. An existing per-ID key is left
             // untouched, so existing values are never overwritten.
-            if (Microsoft.Win32.Registry.CurrentUser.CreateSubKey(strExtensionRootKeyPath) != null)
+            using (RegistryKey rootKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(strExtensionRootKeyPath))
+            using (RegistryKey extensionKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(strExtensionRootKeyPath + "\\" + ExtensionID, true))
             {
-                if (Microsoft.Win32.Registry.CurrentUser.OpenSubKey(strExtensionRootKeyPath + "\\" + ExtensionID, true) == null)
+                if (rootKey != null)
                 {
-                    // The per-ID key gets the store update URL and the ID as install_parameter.
-                    // With an empty ID both values are written to the root key itself.
-                    RegistrySettings.WriteHKCURegistry(strExtensionRootKeyPath + "\\" + ExtensionID, strupdate_url, strupdate_url_value);
-                    RegistrySettings.WriteHKCURegistry(strExtensionRootKeyPath + "\\" + ExtensionID, strinstall_parameter, ExtensionID);
+                    if (extensionKey == null)
+                    {
+                        // The per-ID key gets the store update URL and the ID as install_parameter.
+                        // With an empty ID both values are written to the root key itself.
+                        RegistrySettings.WriteHKCURegistry(strExtensionRootKeyPath + "\\" + ExtensionID, strupdate_url, strupdate_url_value);
+                        RegistrySettings.WriteHKCURegistry(strExtensionRootKeyPath + "\\" + ExtensionID, strinstall_parameter, ExtensionID);
+                    }
                 }
             }
         }

@@ -9,14 +9,13 @@ namespace BGAHelperLib
     public class XMLValidator
     {
         /// <summary>
-        /// The error list and both flags are static, so every instance shares them. Each Validate
-        /// call clears them, which also wipes another instance's results.
+        /// Each instance keeps its own error list and flags, which each Validate call clears.
         /// </summary>
-        private static ArrayList errors = new ArrayList();
+        private ArrayList errors = new ArrayList();
         private string m_xmlData;
         private Stream m_xsdStream;
-        private static bool bValidXml;
-        private static bool bValidXsd;
+        private bool bValidXml;
+        private bool bValidXsd;
 
         public XMLValidator(string xmlData, Stream xsdStream)
         {
@@ -38,7 +37,11 @@ namespace BGAHelperLib
                 errors.Clear();
                 bValidXml = true;
                 bValidXsd = true;
-                // Build-up the XML Stream
+                // Build-up the XML Stream; the schema is read from its start on every call.
+                if (m_xsdStream.CanSeek)
+                {
+                    m_xsdStream.Position = 0;
+                }
                 System.Xml.Schema.XmlSchema schemaObj = System.Xml.Schema.XmlSchema.Read(m_xsdStream,
                     new System.Xml.Schema.ValidationEventHandler(this.ValidationCallBackXsd));
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
@@ -65,8 +68,6 @@ namespace BGAHelperLib
 
         private void ValidationCallBackXsd(object sender, ValidationEventArgs args)
         {
-            // The schema is read from the stream once; a second Validate call reads from wherever
-            // the stream was left.
             if (args.Severity == XmlSeverityType.Error)
                 bValidXsd = false;
             errors.Add(args.Message);

@@ -65,10 +65,13 @@ Queue *CreateDispatchQueue(const uint16_t *fileName)
     return q;
 }
 
+/* Fails when the queue can't keep its file, such as in a folder that doesn't exist. */
 int InitializeDispatchQueue(Queue *q)
 {
-    if (!q)
+    FILE *f;
+    if (!q || !(f = fopen(q->file, "a")))
         return 0;
+    fclose(f);
     clear(q);
     read_lines(q->file, push_copy, q);
     return 1;

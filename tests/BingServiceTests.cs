@@ -93,6 +93,25 @@ namespace BGAHelperLib.Tests
         }
 
         [Fact]
+        public void TheCurrentVersionIsLeftAlone()
+        {
+            WriteService("BingSvcVersion", "1.0.8.0", "MachineID", "machine-0", "PartnerCode", "PC00",
+                "InstallDate", "2020-01-02", "InstallTime", "03:04:05:006");
+            using (RegistryKey run = Registry.CurrentUser.CreateSubKey(RunKey))
+            {
+                run.SetValue("BingSvc", Installed);
+            }
+            Directory.CreateDirectory(InstallFolder);
+            File.WriteAllText(Installed, "installed");
+
+            string cleanUp;
+            new BingService().CheckBingSvcVersion("PC01", "machine-1", out cleanUp);
+            Assert.Equal("", cleanUp);
+            Assert.Equal("installed", File.ReadAllText(Installed));
+            Assert.Equal("1.0.8.0", Value(ServiceKey, "BingSvcVersion"));
+        }
+
+        [Fact]
         public void TheWallpaperAppKeepsTheServiceOut()
         {
             Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\BingWallpaperApp").Close();

@@ -33,6 +33,23 @@ namespace BGAHelperLib.Tests
         }
 
         [Fact]
+        public void AFailedInitializeIsRetried()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string file = Path.Combine(folder, "pings");
+            Assert.False(DispatchQueue.Initialize(file));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                Assert.True(DispatchQueue.Initialize(file));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void ZeroExhaustSavesAnEmptyQueue()
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(IEMain))

@@ -19,18 +19,20 @@ namespace BGAHelperLib.Tests
             XMLValidator validator = Validator("<ping>42</ping>");
             Assert.True(validator.Validate());
             Assert.Empty(validator.GetErrors());
+            // The schema stream is read again on a second call.
+            Assert.True(validator.Validate());
         }
 
         [Fact]
         public void SchemaBreachesAndMalformedXmlFailWithTheirMessage()
         {
             XMLValidator breach = Validator("<ping>abc</ping>");
-            Assert.False(breach.Validate());
-            Assert.Contains("abc", (string)Assert.Single(breach.GetErrors()));
-
             XMLValidator malformed = Validator("<ping>42</pong>");
+            Assert.False(breach.Validate());
             Assert.False(malformed.Validate());
-            Assert.Single(malformed.GetErrors());
+            // Each validator keeps its own errors.
+            Assert.Contains("abc", (string)Assert.Single(breach.GetErrors()));
+            Assert.DoesNotContain("abc", (string)Assert.Single(malformed.GetErrors()));
         }
     }
 }

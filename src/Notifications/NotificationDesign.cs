@@ -36,9 +36,7 @@ namespace BGAHelperLib.Notifications
             Button remind = accept;
             if (hasRemind)
             {
-                // DesignButtonCntrl stacks it below the first; it goes beside it, 4 pixels apart.
                 remind = DesignButtonCntrl(NotificationStringRenderer.strRemind, NotificationStringRenderer.buttonfont, ButtonHeight, true);
-                remind.Location = new Point(accept.Right + 4, accept.Top);
                 remind.DialogResult = DialogResult.Retry;
             }
             Button close = DesignClose("Close", string.Empty, string.Empty);

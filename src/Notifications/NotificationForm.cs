@@ -54,15 +54,16 @@ namespace BGAHelperLib.Notifications
             int nWidthEllipse, // width of ellipse
             int nHeightEllipse // height of ellipse
         );
+        // Frees the region that CreateRoundRectRgn returns, once Region.FromHrgn has copied it.
+        [DllImport("Gdi32.dll", EntryPoint = "DeleteObject")]
+        private static extern bool DeleteObject(IntPtr hObject);
         public Image GetImagefromURL(string imgUrl)
         {
             using (var webClient = new WebClient())
             {
                 byte[] imageBytes = webClient.DownloadData(imgUrl);
-                using (var ms = new MemoryStream(imageBytes))
-                {
-                    return Image.FromStream(ms);
-                }
+                // The image reads from its stream while it lives, so the stream is left open.
+                return Image.FromStream(new MemoryStream(imageBytes));
             }
         }
         public Image GetImageOnthyfly()
@@ -86,6 +87,7 @@ namespace BGAHelperLib.Notifications
                 Image imbuffer = Image.FromStream(Utils.GetIcons(Properties.Resources.dark_close_notification), true);
                 if (IsLightModeEnabled)
                 {
+                    imbuffer.Dispose();
                     imbuffer = Image.FromStream(Utils.GetIcons(Properties.Resources.light_close_notification), true);
                 }
                 btn_ctrl[i].Image=imbuffer;
@@ -102,10 +104,9 @@ namespace BGAHelperLib.Notifications
                 btn_ctrl[i].TabStop = true;
                 btn_ctrl[i].AccessibleName = closetext;
                 btn_ctrl[i].AccessibleRole = AccessibleRole.PushButton;
-                using (ToolTip tt = new ToolTip())
-                {
-                    tt.SetToolTip(btn_ctrl[i], closetext);
-                }
+                // The tooltip lives on with the button, to show when it is hovered.
+                ToolTip tt = new ToolTip();
+                tt.SetToolTip(btn_ctrl[i], closetext);
                 return btn_ctrl[i];
             }
             catch (OutOfMemoryException)
@@ -185,6 +186,11 @@ namespace BGAHelperLib.Notifications
                     btn_ctrl[button_count].Size = new System.Drawing.Size(i, btn_height);
                 }
                 btn_ctrl[button_count].Location = new System.Drawing.Point(16, ActiveControl.Location.Y+ ActiveControl.Height+16);
+                // The second half-width button of a row goes beside the first, 4 pixels apart.
+                if (IsSecondButtonEnabled && ActiveControl == btn_ctrl[button_count - 1] && ActiveControl.Left == 16 && ActiveControl.Width == i)
+                {
+                    btn_ctrl[button_count].Location = new System.Drawing.Point(ActiveControl.Right + 4, ActiveControl.Top);
+                }
                 btn_ctrl[button_count].Text = button_text;
                 btn_ctrl[button_count].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
                 btn_ctrl[button_count].FlatAppearance.BorderColor = Color.FromArgb(255, 102, 102, 102);
@@ -266,6 +272,7 @@ namespace BGAHelperLib.Notifications
                 Image img = Image.FromFile(DarkLogoPath);
                 if (IsLightModeEnabled)
                 {
+                    img.Dispose();
                     img = Image.FromFile(lightLogoPath);
                 }
                 logo.Image = img;
@@ -334,20 +341,19 @@ namespace BGAHelperLib.Notifications
             {
                 _cntrl = value;
 
-                // Event handler, which updates the control's region when resized.
+                // Event handler, which updates the region of this control when it is resized.
                 _cntrl.SizeChanged += (sender, eventArgs) =>
                 {
-                    _cntrl.Region = System.Drawing.Region.FromHrgn
+                    IntPtr hRgn = CreateRoundRectRgn
                     (
-                        CreateRoundRectRgn
-                        (
-                            0, 0,                                                                          // x, y-coordinates
-                            _cntrl.Width,                                                                    // width
-                            _cntrl.Height,                                                                   // height
-                            _CornerRadius,                                                                 // width of ellipse
-                            _CornerRadius                                                                  // heigth of ellipse
-                        )
+                        0, 0,                                                                          // x, y-coordinates
+                        value.Width,                                                                     // width
+                        value.Height,                                                                    // height
+                        _CornerRadius,                                                                 // width of ellipse
+                        _CornerRadius                                                                  // heigth of ellipse
                     );
+                    value.Region = System.Drawing.Region.FromHrgn(hRgn);
+                    DeleteObject(hRgn);
                 };
             }
         }
@@ -367,13 +373,12 @@ namespace BGAHelperLib.Notifications
                 // after the corner radius is changed.
                 if (_cntrl != null)
                 {
-                    _cntrl.Region = System.Drawing.Region.FromHrgn
+                    IntPtr hRgn = CreateRoundRectRgn
                     (
-                        CreateRoundRectRgn
-                        (
-                            1, 1, _cntrl.Width, _cntrl.Height, _CornerRadius, _CornerRadius                   // creates Round shape of the control.
-                        )
+                        1, 1, _cntrl.Width, _cntrl.Height, _CornerRadius, _CornerRadius                   // creates Round shape of the control.
                     );
+                    _cntrl.Region = System.Drawing.Region.FromHrgn(hRgn);
+                    DeleteObject(hRgn);
                 }
             }
         }

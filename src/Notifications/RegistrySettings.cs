@@ -50,7 +50,7 @@ namespace BGAHelperLib.Notifications
             if (writeLocKey == null)
             {
                 // CreateSubKey makes any missing parent keys; the key is then reopened writable.
-                Registry.CurrentUser.CreateSubKey(regPath);
+                Registry.CurrentUser.CreateSubKey(regPath)?.Close();
                 writeLocKey = Registry.CurrentUser.OpenSubKey(regPath, true);
             }
             if (writeLocKey != null)
@@ -65,7 +65,7 @@ namespace BGAHelperLib.Notifications
 
             if (writeLocKey == null)
             {
-                Registry.CurrentUser.CreateSubKey(regPath);
+                Registry.CurrentUser.CreateSubKey(regPath)?.Close();
                 writeLocKey = Registry.CurrentUser.OpenSubKey(regPath, true);
             }
             if (writeLocKey != null)
@@ -102,9 +102,7 @@ namespace BGAHelperLib.Notifications
         public static bool IsRegistryKeyAvailable(string regPath, string regName)
         {
             bool retValue = false;
-            // Opened writable even though it only reads, so a key the user can read but not write
-            // counts as absent or throws.
-            RegistryKey processKey = Registry.CurrentUser.OpenSubKey(regPath, true);
+            RegistryKey processKey = Registry.CurrentUser.OpenSubKey(regPath);
             if (processKey != null)
             {
                 if (processKey.GetValue(regName, "NA").ToString() != "NA")
@@ -146,11 +144,11 @@ namespace BGAHelperLib.Notifications
         public static bool IsRegistryPathAvailable(string regPath)
         {
             bool retValue = false;
-            // The key is never closed on this path.
-            RegistryKey processKey = Registry.CurrentUser.OpenSubKey(regPath, true);
+            RegistryKey processKey = Registry.CurrentUser.OpenSubKey(regPath);
             if (processKey != null)
             {
                 retValue = true;
+                processKey.Close();
             }
             return retValue;
         }

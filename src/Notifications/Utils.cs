@@ -58,30 +58,31 @@ namespace BGAHelperLib.Notifications
             {
                 string version = "";
                 string name = "";
-                Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
-                if (regKey != null)
+                using (Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
                 {
-                    version = regKey.GetValue("CurrentVersion", "").ToString();
-                    string installationType = regKey.GetValue("InstallationType","").ToString();
-                    name = regKey.GetValue("ProductName", "").ToString();
-                    if (installationType.Contains("Server") && (name.Contains("Server")))
-                         // return Windows 10 if selection criteria not match, system won't be of type Server
-                        return "0";
-                    // Windows 10 also reports CurrentVersion "6.3", so CurrentMajorVersionNumber
-                    // tells it apart from 8.1.
-                    if (version.Equals("6.1"))
-                        return "7";
-                    else if (version.Equals("6.2"))
-                        return "8";
-                    else if (version.Equals("6.3"))
+                    if (regKey != null)
                     {
-                            if (regKey.GetValue("CurrentMajorVersionNumber", "").ToString().Equals("10"))
-                                return "10";
+                        version = regKey.GetValue("CurrentVersion", "").ToString();
+                        string installationType = regKey.GetValue("InstallationType","").ToString();
+                        name = regKey.GetValue("ProductName", "").ToString();
+                        if (installationType.Contains("Server") && (name.Contains("Server")))
+                             // return Windows 10 if selection criteria not match, system won't be of type Server
+                            return "0";
+                        // Windows 10 also reports CurrentVersion "6.3", so CurrentMajorVersionNumber
+                        // tells it apart from 8.1.
+                        if (version.Equals("6.1"))
+                            return "7";
+                        else if (version.Equals("6.2"))
+                            return "8";
+                        else if (version.Equals("6.3"))
+                        {
+                                if (regKey.GetValue("CurrentMajorVersionNumber", "").ToString().Equals("10"))
+                                    return "10";
 
 
-                        return "8.1";
+                            return "8.1";
+                        }
                     }
-                    regKey.Close();
                 }
                 // Windows 10 considered for non Windows system
                 return "0";
@@ -102,28 +103,29 @@ namespace BGAHelperLib.Notifications
             {
                 string version = "";
                 string name = "";
-                Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
-                if (regKey != null)
+                using (Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
                 {
-                    version = regKey.GetValue("CurrentVersion", "").ToString();
-                    string installationType = regKey.GetValue("InstallationType", "").ToString();
-                    name = regKey.GetValue("ProductName", "").ToString();
-                    if (installationType.Contains("Server") && (name.Contains("Server")))
-                        // return Windows 10 if selection criteria not match, system won't be of type Server
-                        return 0;
-                    if (version.Equals("6.1"))
-                        return 7;
-                    else if (version.Equals("6.2"))
-                        return 8;
-                    else if (version.Equals("6.3"))
+                    if (regKey != null)
                     {
-                        if (regKey.GetValue("CurrentMajorVersionNumber", "").ToString().Equals("10"))
-                            return 10;
+                        version = regKey.GetValue("CurrentVersion", "").ToString();
+                        string installationType = regKey.GetValue("InstallationType", "").ToString();
+                        name = regKey.GetValue("ProductName", "").ToString();
+                        if (installationType.Contains("Server") && (name.Contains("Server")))
+                            // return Windows 10 if selection criteria not match, system won't be of type Server
+                            return 0;
+                        if (version.Equals("6.1"))
+                            return 7;
+                        else if (version.Equals("6.2"))
+                            return 8;
+                        else if (version.Equals("6.3"))
+                        {
+                            if (regKey.GetValue("CurrentMajorVersionNumber", "").ToString().Equals("10"))
+                                return 10;
 
 
-                        return 8.1;
+                            return 8.1;
+                        }
                     }
-                    regKey.Close();
                 }
                 // Reached for any version other than 6.1, 6.2 or 6.3, or when the key is missing.
                 return -1;
