@@ -211,16 +211,16 @@ namespace BGAHelperLib {
                 {
                     // Existing query parameters of the welcome URL are kept. The three values are
                     // added or overwritten and URL encoded by the collection's ToString.
-                    UriBuilder test = new UriBuilder(welcomePageUrl);
-                    NameValueCollection querystring = HttpUtility.ParseQueryString(test.Query);
+                    UriBuilder welcomeUri = new UriBuilder(welcomePageUrl);
+                    NameValueCollection querystring = HttpUtility.ParseQueryString(welcomeUri.Query);
                     querystring["extensionID"] = ExtensionID;
                     querystring["MachineID"] = MachineID;
                     querystring["PC"] = partnerCode;
-                    test.Query = querystring.ToString();
+                    welcomeUri.Query = querystring.ToString();
 
                     // The microsoft-edge: prefix makes the shell open the page in Edge whatever
                     // the default browser is.
-                    welcomePageUrl = "microsoft-edge:" + test.ToString();
+                    welcomePageUrl = "microsoft-edge:" + welcomeUri.ToString();
                 }
 
                 if (!string.IsNullOrEmpty(welcomePageUrl))

@@ -24,7 +24,7 @@ namespace BGAHelperLib.Notifications
     {
         #region Class Fields
         //logo details 
-        int i= 0;
+        int label_count= 0;
         int button_count= 0;
         int form_width = 0;
         bool IsLightModeEnabled = false;
@@ -81,7 +81,7 @@ namespace BGAHelperLib.Notifications
         {
             try
             {
-                btn_ctrl[i] = new CustomButton();
+                btn_ctrl[label_count] = new CustomButton();
                 // The dark icon loads first and is replaced only in light mode; the path arguments
                 // are not used, as icons come from embedded resources.
                 Image imbuffer = Image.FromStream(Utils.GetIcons(Properties.Resources.dark_close_notification), true);
@@ -90,24 +90,24 @@ namespace BGAHelperLib.Notifications
                     imbuffer.Dispose();
                     imbuffer = Image.FromStream(Utils.GetIcons(Properties.Resources.light_close_notification), true);
                 }
-                btn_ctrl[i].Image=imbuffer;
+                btn_ctrl[label_count].Image=imbuffer;
                 // The close button sits in the top-right corner as a 40 by 40 square, so
                 // form_width must be set before this call; with a width of 360 it lands at x =
                 // 320.
-                btn_ctrl[i].Location = new System.Drawing.Point(form_width - 40, 0);
-                btn_ctrl[i].Size = new System.Drawing.Size(40, 40);
-                btn_ctrl[i].Cursor = Cursors.Hand;
-                btn_ctrl[i].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-                btn_ctrl[i].FlatAppearance.BorderColor = Color.FromArgb(255, 102, 102, 102);
-                btn_ctrl[i].FlatAppearance.BorderSize = 0;
-                btn_ctrl[i].TabIndex = 0;
-                btn_ctrl[i].TabStop = true;
-                btn_ctrl[i].AccessibleName = closetext;
-                btn_ctrl[i].AccessibleRole = AccessibleRole.PushButton;
+                btn_ctrl[label_count].Location = new System.Drawing.Point(form_width - 40, 0);
+                btn_ctrl[label_count].Size = new System.Drawing.Size(40, 40);
+                btn_ctrl[label_count].Cursor = Cursors.Hand;
+                btn_ctrl[label_count].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+                btn_ctrl[label_count].FlatAppearance.BorderColor = Color.FromArgb(255, 102, 102, 102);
+                btn_ctrl[label_count].FlatAppearance.BorderSize = 0;
+                btn_ctrl[label_count].TabIndex = 0;
+                btn_ctrl[label_count].TabStop = true;
+                btn_ctrl[label_count].AccessibleName = closetext;
+                btn_ctrl[label_count].AccessibleRole = AccessibleRole.PushButton;
                 // The tooltip lives on with the button, to show when it is hovered.
                 ToolTip tt = new ToolTip();
-                tt.SetToolTip(btn_ctrl[i], closetext);
-                return btn_ctrl[i];
+                tt.SetToolTip(btn_ctrl[label_count], closetext);
+                return btn_ctrl[label_count];
             }
             catch (OutOfMemoryException)
             {
@@ -130,31 +130,31 @@ namespace BGAHelperLib.Notifications
         {
             try
             {
-                // Labels start at index 1, since i is bumped before use, which keeps
-                // lbl_cntrl[i-1] in range below.
-                i++;
-                lbl_cntrl[i] = new Label();
-                lbl_cntrl[i].Text = labeltext;
-                lbl_cntrl[i].Font = labelfont;
+                // Labels start at index 1, since label_count is bumped before use, which keeps
+                // lbl_cntrl[label_count-1] in range below.
+                label_count++;
+                lbl_cntrl[label_count] = new Label();
+                lbl_cntrl[label_count].Text = labeltext;
+                lbl_cntrl[label_count].Font = labelfont;
                 int i_spacing = 8;
                 // Consecutive labels sit 4 pixels apart; a label after a logo or button gets 8.
-                if ((i !=0) && (ActiveControl == lbl_cntrl[i-1]))
+                if ((label_count !=0) && (ActiveControl == lbl_cntrl[label_count-1]))
                 {
                     i_spacing = 4;
                 }
-                lbl_cntrl[i].Location = new System.Drawing.Point(16, ActiveControl.Location.Y + ActiveControl.Height+ i_spacing);
-                lbl_cntrl[i].AutoEllipsis = true;
-                lbl_cntrl[i].AutoSize = false;
-                lbl_cntrl[i].ForeColor = color;
-                lbl_cntrl[i].TabIndex = 0;
+                lbl_cntrl[label_count].Location = new System.Drawing.Point(16, ActiveControl.Location.Y + ActiveControl.Height+ i_spacing);
+                lbl_cntrl[label_count].AutoEllipsis = true;
+                lbl_cntrl[label_count].AutoSize = false;
+                lbl_cntrl[label_count].ForeColor = color;
+                lbl_cntrl[label_count].TabIndex = 0;
                 // Width is capped at the form width less 16 pixels of margin on each side, and
                 // height at maxheight; AutoEllipsis cuts off longer text.
-                lbl_cntrl[i].MaximumSize = new System.Drawing.Size(form_width-32, maxheight);
-                lbl_cntrl[i].Height = lbl_cntrl[i].PreferredHeight;
-                lbl_cntrl[i].Width = lbl_cntrl[i].PreferredWidth;
-                Controls.Add(lbl_cntrl[i]);
-                ActiveControl = lbl_cntrl[i];
-                return lbl_cntrl[i];
+                lbl_cntrl[label_count].MaximumSize = new System.Drawing.Size(form_width-32, maxheight);
+                lbl_cntrl[label_count].Height = lbl_cntrl[label_count].PreferredHeight;
+                lbl_cntrl[label_count].Width = lbl_cntrl[label_count].PreferredWidth;
+                Controls.Add(lbl_cntrl[label_count]);
+                ActiveControl = lbl_cntrl[label_count];
+                return lbl_cntrl[label_count];
             }
             catch (ArgumentException)
             {
@@ -163,7 +163,7 @@ namespace BGAHelperLib.Notifications
         }
         /// <summary>
         /// Adds a button 16 pixels below the current ActiveControl; it shares the btn_ctrl array
-        /// with DesignClose, which writes slot i.
+        /// with DesignClose, which writes slot label_count.
         /// </summary>
         public Button DesignButtonCntrl(string button_text, Font buttonfont,int btn_height, bool IsSecondButtonEnabled)
         {
@@ -173,21 +173,21 @@ namespace BGAHelperLib.Notifications
                 btn_ctrl[button_count] = new CustomButton();
                 // Half-width for a two-button row: with form_width 360, (360 - 36) / 2 = 162 each,
                 // leaving 16-pixel side margins and a 4-pixel gap.
-                int i = (form_width - 36) / 2;
+                int button_width = (form_width - 36) / 2;
                 if (IsSecondButtonEnabled)
                 { 
-                    btn_ctrl[button_count].Size = new System.Drawing.Size(i, btn_height);
+                    btn_ctrl[button_count].Size = new System.Drawing.Size(button_width, btn_height);
                  
                 }
                 else
                 {
                     // A single button spans the full width less both margins: 360 - 32 = 328.
-                    i = form_width - 32;
-                    btn_ctrl[button_count].Size = new System.Drawing.Size(i, btn_height);
+                    button_width = form_width - 32;
+                    btn_ctrl[button_count].Size = new System.Drawing.Size(button_width, btn_height);
                 }
                 btn_ctrl[button_count].Location = new System.Drawing.Point(16, ActiveControl.Location.Y+ ActiveControl.Height+16);
                 // The second half-width button of a row goes beside the first, 4 pixels apart.
-                if (IsSecondButtonEnabled && ActiveControl == btn_ctrl[button_count - 1] && ActiveControl.Left == 16 && ActiveControl.Width == i)
+                if (IsSecondButtonEnabled && ActiveControl == btn_ctrl[button_count - 1] && ActiveControl.Left == 16 && ActiveControl.Width == button_width)
                 {
                     btn_ctrl[button_count].Location = new System.Drawing.Point(ActiveControl.Right + 4, ActiveControl.Top);
                 }
