@@ -24,7 +24,7 @@ namespace BGAHelperLib
                 string dllPath = EmbededResource.ExtractEmbeddedResource(resourceName, strFileName, strDirPath, false);
                 EmbededResource.LoadDll(dllPath);
             }
-            catch(Exception e)
+            catch(Exception)
             {
                 return false;
             }

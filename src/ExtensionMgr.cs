@@ -29,13 +29,9 @@ namespace BGAHelperLib {
             // Failure is ignored, so construction never throws.
             try
             {
-                EmbededResource obj = new EmbededResource();
-                if (obj != null)
-                {
-                    obj.LoadDLLFromAssembly();
-                }
+                new EmbededResource().LoadDLLFromAssembly();
             }
-            catch (Exception e)
+            catch (Exception)
             {
 
             }
@@ -186,7 +182,7 @@ namespace BGAHelperLib {
                 // Else, show extensions page CTA
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Some issues, so don't do extension flow
                 return false;
@@ -319,7 +315,7 @@ namespace BGAHelperLib {
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
 
             }

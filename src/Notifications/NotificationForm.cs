@@ -252,7 +252,7 @@ namespace BGAHelperLib.Notifications
         {
             // Height comes from the last stacked control plus a 16-pixel bottom margin, so call
             // this after every control is added.
-            form.Height = this.ActiveControl.Location.Y + this.ActiveControl.Height + 16; ;
+            form.Height = this.ActiveControl.Location.Y + this.ActiveControl.Height + 16;
             form.StartPosition = FormStartPosition.Manual;
             // Places the form 10 pixels from the right and bottom edges of the primary screen's
             // working area, which keeps it clear of the taskbar.
